@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+namespace Configuration.Generator.Shared.XmlModels.Presets
+{
+    [XmlRoot]
+    public class Preset
+    {
+        [XmlAttribute]
+        public int Id { get; set; }
+        
+        public string Name { get; set; }
+
+        [XmlElement(ElementName = nameof(Cell))]
+        public List<Cell> Cells { get; set; }
+
+        [XmlElement(ElementName = nameof(Changes))]
+        public PresetChanges Changes { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+using System.Xml.Serialization;
+
+namespace Configuration.Generator.Shared.XmlModels
+{
+    [XmlRoot]
+    public sealed class ViewConfiguration : ViewConfigurationBase { }
+}
