@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Configuration.Generator.Conventions;
 
 namespace Configuration.Generator.Shared.XmlModels
 {

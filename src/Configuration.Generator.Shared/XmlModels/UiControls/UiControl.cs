@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Xml.Serialization;
 using Configuration.Generator.Enums;
-using Configuration.Generator.Conventions;
 using Configuration.Generator.Shared.XmlModels.Calculators.EcoDrivingCalculator;
 using Configuration.Generator.Shared.XmlModels.RangeSlider;
 using Jalterex.WPF.Base;

@@ -1,0 +1,7 @@
+namespace Configuration.Generator.Enums
+{
+    public enum ControlType
+    {
+        None
+    }
+}

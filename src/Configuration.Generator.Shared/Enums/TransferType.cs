@@ -1,0 +1,7 @@
+namespace Configuration.Generator.Enums
+{
+    public enum TransferType
+    {
+        None
+    }
+}

@@ -1,0 +1,6 @@
+namespace Configuration.Generator.Shared.XmlModels
+{
+    public class ButtonModel : UiControl
+    {
+    }
+}

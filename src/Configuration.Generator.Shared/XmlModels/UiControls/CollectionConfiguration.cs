@@ -1,0 +1,10 @@
+using System.Xml.Serialization;
+
+namespace Configuration.Generator.Shared.XmlModels
+{
+    public class CollectionConfiguration
+    {
+        [XmlAttribute]
+        public string CollectionType { get; set; }
+    }
+}
