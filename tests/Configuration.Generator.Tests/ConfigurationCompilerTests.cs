@@ -187,6 +187,27 @@ namespace Configuration.Generator.Tests
         }
 
         [Fact]
+        public void ModifyElementsGivesEachTargetItsOwnChange()
+        {
+            var baseRoot = XElement.Parse(@"
+<Config>
+  <GroupBox Guid=""g1""><Label>old 1</Label><Note>kept</Note></GroupBox>
+  <GroupBox Guid=""g2""><Label>old 2</Label></GroupBox>
+</Config>");
+            var modifyItems = new[]
+            {
+                XElement.Parse(@"<ModifyItem Guid=""g1""><Modify><Label>new 1</Label></Modify></ModifyItem>"),
+                XElement.Parse(@"<ModifyItem Guid=""g2""><Modify><Label>new 2</Label><Units>V</Units></Modify></ModifyItem>")
+            };
+
+            _compiler.ModifyElements(GuidElements(baseRoot), modifyItems);
+
+            var boxes = baseRoot.Elements().ToList();
+            Assert.Equal(new[] { "kept", "new 1" }, boxes[0].Elements().Select(e => e.Value));
+            Assert.Equal(new[] { "new 2", "V" }, boxes[1].Elements().Select(e => e.Value));
+        }
+
+        [Fact]
         public void PlaceholdersAndCommentsGoAndHeaderIsAdded()
         {
             var baseRoot = XElement.Parse(

@@ -202,12 +202,12 @@ namespace Configuration.Generator
 
                 foreach (var item in items)
                 {
-                    ModifyTargetElements(item, modifyElements);
+                    ModifyTargetElements(item, modifyElement);
                 }
             }
         }
 
-        private static void ModifyTargetElements(XElement target, ICollection<XElement> modifyElement)
+        private static void ModifyTargetElements(XElement target, XElement modifyElement)
         {
             foreach (var me in modifyElement.Elements())
             {
