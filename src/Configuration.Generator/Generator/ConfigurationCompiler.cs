@@ -47,7 +47,7 @@ namespace Configuration.Generator
 
             validSoftwares.Reverse();
 
-            return validSoftwares.ToList();
+            return validSoftwares;
         }
 
         /// <summary>
@@ -181,9 +181,9 @@ namespace Configuration.Generator
             {
                 var removeItemGuid = (string) removeItem.Attribute("Guid");
                 var items = guidElements.Where(element => (string) element.Attribute("Guid") == removeItemGuid);
-                foreach (var x in items.Where(x => x.Parent != null))
+                foreach (var item in items.Where(x => x.Parent != null))
                 {
-                    x.Remove();
+                    item.Remove();
                 }
             }
         }
@@ -209,9 +209,9 @@ namespace Configuration.Generator
 
         private static void ModifyTargetElements(XElement target, XElement modifyElement)
         {
-            foreach (var me in modifyElement.Elements())
+            foreach (var modification in modifyElement.Elements())
             {
-                foreach (var modifier in me.Elements())
+                foreach (var modifier in modification.Elements())
                 {
                     if (target.Element(modifier.Name) == null)
                     {
@@ -219,7 +219,7 @@ namespace Configuration.Generator
                     }
                     else
                     {
-                        target.Element(modifier.Name)!.Remove();
+                        target.Element(modifier.Name).Remove();
                         target.Add(modifier);
                     }
                 }
@@ -243,8 +243,8 @@ namespace Configuration.Generator
                 var addRemove = _configurationParser.CollectAddRemoveItems(hardwareSoftwarePair.Software,
                     hardwareSoftwarePair.HardwareVersion, specId);
 
-                addItems.AddRange(addRemove.Item1);
-                removeItems.AddRange(addRemove.Item2);
+                addItems.AddRange(addRemove.addItems);
+                removeItems.AddRange(addRemove.removeItems);
             }
 
             return (addItems: addItems, removeItems: removeItems);
