@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using Configuration.Generator.Enums;
 using Jalterex.WPF.Base;
 
 namespace Configuration.Generator.Shared.XmlModels

@@ -6,8 +6,6 @@ using Configuration.Generator.Enums;
 using Configuration.Generator.Shared.XmlModels.Calculators.EcoDrivingCalculator;
 using Configuration.Generator.Shared.XmlModels.RangeSlider;
 using Jalterex.WPF.Base;
-using CalculatorModel = Configuration.Generator.Shared.XmlModels.Calculators.EcoDrivingCalculator.CalculatorModel;
-using Empty = Configuration.Generator.Shared.XmlModels.UiControls.Empty;
 
 namespace Configuration.Generator.Shared.XmlModels
 {
@@ -70,7 +68,7 @@ namespace Configuration.Generator.Shared.XmlModels
         [XmlElement(ElementName = "EcoCalculator", Type = typeof(CalculatorModel))]
         [XmlElement(ElementName = "CustomButton", Type = typeof(ButtonModel))]
         [XmlElement(ElementName = "RangeSlider", Type = typeof(RangeSliderModel))]
-        [XmlElement(ElementName = nameof(UiControls.Empty), Type = typeof(Empty))]
+        [XmlElement(ElementName = nameof(UiControls.Empty), Type = typeof(UiControls.Empty))]
         [XmlElement(ElementName = nameof(UiControls.AutoScan), Type = typeof(UiControls.AutoScan))]
         [XmlElement(ElementName = nameof(UiControls.CustomIoScenarioCollection), Type = typeof(UiControls.CustomIoScenarioCollection))]
         public ObservableCollection<UiControl> NestedControls { get; set; }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Xml.Serialization;
 using Configuration.Generator.Enums;
-using Configuration.Generator.Shared.XmlModels;
 
 namespace Configuration.Generator.Shared.XmlModels
 {
